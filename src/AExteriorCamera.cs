@@ -1,0 +1,6 @@
+/// <summary>
+/// Actor with no behaviour of its own.
+/// </summary>
+public class AExteriorCamera : Actor
+{
+}
