@@ -1,0 +1,8 @@
+/// <summary>
+/// The scenes that ApplicationManager switches between.
+/// </summary>
+public enum GameScenes
+{
+    Menu,
+    Game
+}
