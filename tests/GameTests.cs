@@ -153,8 +153,8 @@ public class GameTests
         Assert.True(piece.settled && piece.inHouse);
         Assert.Equal(Vector2.Distance(piece.transform.position.XZ(), piece.target.transform.position.XZ()), score.points, 4);
         Assert.Contains("ScoreUp plays", s_log.ToString());
-        Assert.Contains("plays thud1 at volume 1.00", s_log.ToString().Replace("thud2", "thud1"));
-        Assert.Contains("plays thud1 at volume 0.0", s_log.ToString().Replace("thud2", "thud1"));
+        Assert.Matches(@"thud\d at volume 1\.00", s_log.ToString());
+        Assert.Matches(@"thud\d at volume 0\.0\d", s_log.ToString());
     }
 
     [Fact]
