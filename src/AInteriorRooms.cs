@@ -32,6 +32,7 @@ public class AInteriorRooms : Actor
         if (rooms.Count == 0)
         {
             AUIEndGameMenu.current.gameObject.SetActive(true);
+            enabled = false;
             return;
         }
 

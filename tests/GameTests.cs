@@ -188,6 +188,9 @@ public class GameTests
         Program.Shoot(10, 10, 0.9f);
         Program.RunUntil(() => AUIEndGameMenu.current.gameObject.activeSelf, 200);
         Assert.True(AUIEndGameMenu.current.gameObject.activeSelf);
+        s_log.GetStringBuilder().Clear();
+        Run(10);
+        Assert.DoesNotContain("Fanfare", s_log.ToString());
     }
 
     [Fact]

@@ -262,6 +262,7 @@ public class Component : Object
 
 public class Behaviour : Component
 {
+    public bool enabled { get; set; } = true;
 }
 
 public class MonoBehaviour : Behaviour
