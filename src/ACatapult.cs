@@ -109,7 +109,7 @@ public class ACatapult : Actor
             return;
         }
 
-        var projectile = (AFurniture)Instantiate(projectilePrefab, aimPos, Quaternion.identity);
+        var projectile = Instantiate(projectilePrefab, aimPos, Quaternion.identity);
         var shotPowerSpeed = settings.value.speedVsShotPower.Evaluate(shotPower);
         var spinSpeed = settings.value.spinVsShotPower.Evaluate(shotPower);
         

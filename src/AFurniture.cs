@@ -262,8 +262,7 @@ public class AFurniture : Actor
 
         if (target)
         {
-            var meterdPos = interiorPos;
-            var dir = (target.transform.position - meterdPos).normalized;
+            var dir = (target.transform.position - interiorPos).normalized;
             // The 2D flight becomes 3D: horizontal speed x is turned along the XZ direction to the
             // target, and vertical speed y is kept.
             var newVelocity = rigidBody.velocity.x*dir.X_Z() + rigidBody.velocity.y*Vector3.up;

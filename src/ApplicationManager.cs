@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class ApplicationManager : DontDestroySingleton<ApplicationManager>
 {
-    public ApplicationManagerSettings.Reference settings = new ApplicationManagerSettings.Reference() {};
+    public ApplicationManagerSettings.Reference settings = new ApplicationManagerSettings.Reference();
 
     /// <summary>
     /// Loads the scene set in settings for this id.
