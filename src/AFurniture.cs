@@ -146,10 +146,10 @@ public class AFurniture : Actor
         {
             // The score is the XZ distance from the rest position to the target, and that distance
             // is what gets added as points. For example, 3 off in X and 4 off in Z scores 5.
-            var exteriorPos = transform.position.XZ();
-            var interiorPos = target.transform.position.XZ();
+            var restPos = transform.position.XZ();
+            var targetPos = target.transform.position.XZ();
 
-            var score = Vector2.Distance(exteriorPos, interiorPos);
+            var score = Vector2.Distance(restPos, targetPos);
 
             Debug.Log(string.Format("dist: {0}", score));
             
@@ -162,9 +162,9 @@ public class AFurniture : Actor
     void OnCollisionEnter(Collision collision)
     {
         // Squared relative speed over 100, so an impact at 10 units/s gives 1.
-        var velocity = collision.relativeVelocity.sqrMagnitude/100f;
+        var impact = collision.relativeVelocity.sqrMagnitude/100f;
 
-        sounds.PlayImpactSound(velocity);
+        sounds.PlayImpactSound(impact);
     }
 
     #region Piece Type

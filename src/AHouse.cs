@@ -16,12 +16,12 @@ public class AHouse : Actor
 
     private void OnEnter(AFurniture furniture)
     {
-        var userSize = settings.value.size;
+        var size = settings.value.size;
 
         var relativePos = transform.InverseTransformPoint(furniture.transform.position);
         // x becomes -1..1 across the width about the centre, and y becomes 0..1 up from the base.
         // For example, size (4, 2) with local entry (1, 0.5) gives (0.5, 0.25).
-        var intermediatePos = new Vector2(relativePos.x / userSize.x * 2.0f, relativePos.y / userSize.y);
+        var intermediatePos = new Vector2(relativePos.x / size.x * 2.0f, relativePos.y / size.y);
 
         var houseInterior = SceneRoot<InteriorGameplay>.Get(this).houseInterior;
 
@@ -31,7 +31,7 @@ public class AHouse : Actor
     }
     void OnDrawGizmosSelected()
     {
-        var userSize = settings.value.size;
-        Gizmos.DrawWireCube(transform.position + transform.up*userSize.y/2f, userSize.XY_());
+        var size = settings.value.size;
+        Gizmos.DrawWireCube(transform.position + transform.up*size.y/2f, size.XY_());
     }
 }

@@ -60,10 +60,10 @@ public class AHouseInterior : Actor
             }
         }
 
-        var userSize = settings.value.size;
+        var size = settings.value.size;
         // x undoes AHouse's mapping, while y is squared and so lands lower. For example, (0.5,
         // 0.5) with size (4, 2, _) gives (1, 0.5).
-        var scaledPosition = new Vector2(intermediatePos.x * userSize.x / 2.0f, intermediatePos.y * intermediatePos.y * userSize.y);
+        var scaledPosition = new Vector2(intermediatePos.x * size.x / 2.0f, intermediatePos.y * intermediatePos.y * size.y);
         var interiorPos = transform.TransformPoint(scaledPosition.XY_());
 
         Debug.Log(string.Format("scaledPos:{0} interiorPos:{1}", scaledPosition, interiorPos));
@@ -77,7 +77,7 @@ public class AHouseInterior : Actor
     }
     void OnDrawGizmosSelected()
     {
-        var userSize = settings.value.size;
-        Gizmos.DrawWireCube(transform.position + transform.up*userSize.y/2f, userSize);
+        var size = settings.value.size;
+        Gizmos.DrawWireCube(transform.position + transform.up*size.y/2f, size);
     }
 }
